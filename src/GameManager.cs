@@ -184,21 +184,21 @@ public class GameManager : MonoBehaviour
         isBGMOn = !isBGMOn;
         SaveData();
         SoundManager.instance.BGM_Mute(!isBGMOn);
-        UIManager.instance.SetOptionButton(ButtonOption.보옵BGM, isBGMOn);
+        UIManager.instance.SetOptionButton((int)ButtonOption.보옵BGM, isBGMOn);
     }
 
     public void Click_SFXButton()
     {
         isSFXOn = !isSFXOn;
         SaveData();
-        UIManager.instance.SetOptionButton(ButtonOption.보옵SFX, isSFXOn);
+        UIManager.instance.SetOptionButton((int)ButtonOption.보옵SFX, isSFXOn);
     }
 
     public void Click_VibeButton()
     {
         isVibeOn = !isVibeOn;
         SaveData();
-        UIManager.instance.SetOptionButton(ButtonOption.보옵진동, isVibeOn);
+        UIManager.instance.SetOptionButton((int)ButtonOption.보옵진동, isVibeOn);
     }
 
     // 엔딩

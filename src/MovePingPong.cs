@@ -29,6 +29,9 @@ public class MovePingPong : Obstacle
 		}
 
 		SetUnderLine();
+
+		GameManager.instance.eventGameStart += GameStart;
+		GameManager.instance.eventGameEnd += GameEnd;
 	}
 
 	private void Update()
@@ -84,4 +87,10 @@ public class MovePingPong : Obstacle
 			GetComponentInChildren<SpriteRenderer>().sprite = lightSpike;
 		}
 	}
+}
+
+public enum PingPongAxis
+{
+	X,
+	Y
 }

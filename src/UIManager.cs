@@ -164,6 +164,9 @@ public class UIManager : MonoBehaviour
 		case UIPanel.CHARACTER:
 			Show(3);
 			break;
+		case UIPanel.CREDIT:
+			Show(4);
+			break;
 		}
 	}
 
@@ -545,4 +548,21 @@ public class UIManager : MonoBehaviour
 		}
 
 	}
+}
+
+public enum UIPanel
+{
+	MAIN,
+	END,
+	SETTINGS,
+	CHARACTER,
+	CREDIT
+}
+
+// SetOptionButton's numbers: BGM 0, SFX 1, 진동 2
+public enum ButtonOption
+{
+	보옵BGM,
+	보옵SFX,
+	보옵진동
 }

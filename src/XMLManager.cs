@@ -129,8 +129,7 @@ public class XMLManager
 				XmlElement el = dicDocument[_filePath].CreateElement(key);
 				el.InnerText = defaultValue;
 
-				// Builds each missing ancestor in turn; the lookup of sub[i-1] is relative to the
-				// document, so it only finds a parent at the root level.
+				// Builds each missing ancestor in turn under the path built so far.
 				for(int i=0; i<sub.Length; i++)
 				{
 					s += ("/" + sub[i]);
@@ -143,7 +142,7 @@ public class XMLManager
 						}
 						else
 						{
-							dicDocument[_filePath].SelectSingleNode(sub[i-1]).AppendChild(root);
+							dicDocument[_filePath].SelectSingleNode(s.Remove(s.LastIndexOf('/'))).AppendChild(root);
 						}
 					}
 				}
