@@ -99,7 +99,6 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionZ = 8,
         FreezeRotationX = 16,
         FreezeRotationY = 32,

@@ -25,7 +25,7 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public enum KeyCode { None = 0, Escape = 27 }
 

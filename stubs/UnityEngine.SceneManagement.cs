@@ -13,7 +13,7 @@ namespace UnityEngine.SceneManagement
         public int buildIndex;
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

@@ -294,7 +294,7 @@ namespace UnityEngine
     {
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { DontRequireReceiver }
 
     /// <summary>
     /// Stand-in only: what the Unity player does around the scripts. The host runs frames, passes
