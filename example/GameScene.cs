@@ -140,7 +140,9 @@ public static class GameScene
         ADManager ads = Add<ADManager>("ADManager", null);
         ads.facebookLink = "https://www.facebook.com/example";
         ads.youtubeLink = "https://www.youtube.com/example";
-        Add<M_AppsFlyer>("AppsFlyer", null);
+        // It keeps itself across loads, so only the first load builds it, as the first scene would;
+        // its name is the callback target that its init names.
+        if (M_AppsFlyer.Instance == null) Add<M_AppsFlyer>("AppsFlyerTrackerCallbacks", null);
         Add<IapManager>("IapManager", null);
 
         // Lines alternate left and right of the centre; MapController stacks them by height.
@@ -211,7 +213,9 @@ public static class GameScene
         playerController.particleMove = Add<ParticleSystem>("PlayerTrail", player.transform);
         Add<SpriteRenderer>("PlayerLook", player.transform);
 
-        GameObject camera = Make("MainCamera", null, 0, 9.12f);
+        // The settled whole-map view; a start below line 10 moves it to the runner.
+        GameObject camera = Make("MainCamera", null);
+        camera.transform.position = new Vector3(0, 1.14f, -10);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<FollowCamera>().player = player.transform;

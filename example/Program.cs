@@ -19,6 +19,9 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
     if (words.Length > 0) Run(words);
 }
 
+// The player leaves the app: as on a phone, it is paused and loses focus, and the game saves.
+Run(new[] { "pause" });
+
 static void Run(string[] words)
 {
     switch (words[0])

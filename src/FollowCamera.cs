@@ -167,7 +167,7 @@ public class FollowCamera : MonoBehaviour
             camera.orthographicSize = beforeOrthosize;
             transform.position = originPos;
         }
-        // Update resumes following; it turns this off again once lineDownCount reaches 10.
-        isFollowing = true;
+        // Update resumes following only below ten lines; past them the view stays where it was.
+        isFollowing = GameManager.instance.lineDownCount < 10;
     }
 }

@@ -36,6 +36,13 @@ public class IapManager : MonoBehaviour
             ObscuredPrefs.Save();
             UIManager.instance.GetCharacterUnlockInfo();
             ADManager.Instance.HideBanner();
+            // The offers go and an open gallery shows the unlocked page, as the next refresh would.
+            UIManager.instance.noads.SetActive(false);
+            if (UIManager.instance.objCharacterPanel.activeSelf)
+            {
+                UIManager.instance.character_NoAds.SetActive(false);
+                UIManager.instance.SetCharacterInfo();
+            }
 
             if (isNewPurchase)
             {

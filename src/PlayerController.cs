@@ -58,6 +58,7 @@ public class PlayerController : MonoBehaviour
     private void Start()
     {
         rb = GetComponent<Rigidbody>();
+        isReverseGravity = Physics.gravity.y > 0;
 
         //skipLineCount 여부에 따라 start 시작 위치 다르게
         if(GameManager.instance.lineDownCount > 0)

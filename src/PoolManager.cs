@@ -33,7 +33,8 @@ public class PoolManager : MonoBehaviour
         }
     }
 
-    // Null when the key is unknown or every copy is in use.
+    // Null when the key is unknown; when every copy is in use, the one handed out longest ago
+    // starts again.
     public Transform ActivateObject(string key, Vector3 position)
     {
         if (!pools.ContainsKey(key))
@@ -41,11 +42,16 @@ public class PoolManager : MonoBehaviour
             return null;
         }
 
-        GameObject go = pools[key].Find(obj => !obj.activeSelf);
+        List<GameObject> pool = pools[key];
+        GameObject go = pool.Find(obj => !obj.activeSelf);
         if (go == null)
         {
-            return null;
+            go = pool[0];
+            go.SetActive(false);
         }
+        // The list runs from the copy handed out longest ago to the latest.
+        pool.Remove(go);
+        pool.Add(go);
 
         go.transform.position = position;
         go.SetActive(true);

@@ -112,7 +112,7 @@ public class XMLManager
 		string _filePath = Directory.GetCurrentDirectory() + "/" + filePath;
 		string ret = defaultValue;
 		string _nodeName = "Option/" + nodeName;
-		// The last part of "Option/nodeName" names each entry when a new file is written.
+		// The last part of "Option/nodeName", the node that holds the key.
 		string[] sub = _nodeName.Split('/');
 		string tmpKey = sub[sub.Length - 1];
 
@@ -153,13 +153,10 @@ public class XMLManager
 		}
 		else
 		{
-			List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
-			Dictionary<string, string> dic = new Dictionary<string, string>();
-			dic.Add(key, defaultValue);
-			list.Add(dic);
-			// A new file gets one root "Option" holding a single entry with the key; it is not
-			// cached until the next Load.
-			Write(list, _filePath, sub[0], tmpKey);
+			// A new file gets the root "Option" alone; reading again adds the key under its full
+			// path.
+			Write(new List<Dictionary<string, string>>(), _filePath, sub[0], tmpKey);
+			ret = Read(filePath, nodeName, key, defaultValue);
 		}
 
 		return ret;

@@ -6,7 +6,12 @@ public static class PreciseLocale
 {
     static RegionInfo Region
     {
-        get { return CultureInfo.CurrentCulture.Name.Length > 0 ? new RegionInfo(CultureInfo.CurrentCulture.Name) : RegionInfo.CurrentRegion; }
+        // A culture without a region (en) takes its specific culture's (en-US).
+        get
+        {
+            string name = CultureInfo.CreateSpecificCulture(CultureInfo.CurrentCulture.Name).Name;
+            return name.Length > 0 ? new RegionInfo(name) : RegionInfo.CurrentRegion;
+        }
     }
 
     public static string GetLanguageID() { return CultureInfo.CurrentCulture.Name.Replace('-', '_'); }

@@ -243,6 +243,7 @@ public class JobTests : GameTest
         UI.BuyNoAds();
         Engine.Frame();
         Assert.True(UI.IsNoAds() && ObscuredPrefs.GetBool("CharacterUnlock7") && UI.character_unlockInfo[7]);
+        Assert.False(UI.noads.activeSelf);
         Assert.True(File.Exists("prefs.txt"));
         Assert.Contains("ironSource: destroy banner", Log);
         Assert.Contains("AppsFlyer: event af_purchase af_currency=USD, af_revenue=2.99, af_quantity=1, af_content_id=noads, af_content_type=NoAds", Log);
@@ -300,6 +301,7 @@ public class JobTests : GameTest
         Assert.Equal((0, 0, 0), (Game.lineDownCount, Game.tryCount, ObscuredPrefs.GetInt("LineCount")));
         Assert.Equal(-5.449f, Player.transform.position.x, 3);
         Assert.True(ObscuredPrefs.GetBool("CharacterUnlock8"));
+        Assert.Single(Regex.Matches(Log, "AppsFlyer: init"));
         GameManager before = Game;
         Game.Debug_ResetGame();
         Engine.Frame();
@@ -488,6 +490,9 @@ public class JobTests : GameTest
         Assert.Equal(new Vector3(0, 1.14f, -10), Camera.main.transform.position);
         Assert.Equal(10f, Camera.main.orthographicSize, 2);
         Assert.True(Camera.main.GetComponent<PerfectPixelCamera>().enabled);
+        ObscuredPrefs.SetInt("LineCount", 20);
+        Load();
+        Assert.Equal(new Vector3(0, 1.14f, -10), Camera.main.transform.position);
     }
 
     [Fact]
@@ -514,8 +519,9 @@ public class JobTests : GameTest
         XMLManager xml = XMLManager.GetInstance();
         try
         {
-            Assert.Equal(3, xml.Read(file, "Sound", "Volume", 3));
             Assert.Equal(0.5f, xml.Read(file, "Sound/Effect", "Pitch", 0.5f));
+            Assert.Equal(0.5f, xml.Read(file, "Sound/Effect", "Pitch", 0.9f));
+            Assert.Equal(3, xml.Read(file, "Sound", "Volume", 3));
             Assert.Equal("on", xml.Read(file, "Sound/Effect", "Mode", "on"));
             Assert.Equal(3, xml.Read(file, "Sound", "Volume", 9));
             Assert.Equal(new[] { "Pitch", "Mode" }, xml.GetChildNodeNames(file, "Sound/Effect"));

@@ -121,6 +121,16 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void ASkipPastLineTenReturnsTheCameraToTheWholeMap()
+    {
+        ObscuredPrefs.SetInt("LineCount", 15);
+        Load();
+        Game.SkipSuccess();
+        Engine.Run(4f);
+        Assert.Equal(new Vector3(0, 1.14f, -10), Camera.main.transform.position);
+    }
+
+    [Fact]
     public void ProgressSavedInOneSceneIsFoundByTheNext()
     {
         Load();
@@ -132,12 +142,45 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void PoolGivesNullWhenEmptyOrUnknown()
+    public void ARunAfterAResetWithGravityFlippedJumpsUp()
+    {
+        ObscuredPrefs.SetInt("TutorialCount", 2);
+        Load();
+        StartRun();
+        Assert.True(Enter("Player", "ReverseGravity"));
+        Assert.True(Enter("Player", "Obstacle"));
+        Game.Reset();
+        Engine.Run(1.7f);
+        StartRun();
+        Assert.True(Enter("Player", "Ground0"));
+        Tap();
+        Assert.Equal(1.6f, Player.GetComponent<Rigidbody>().velocity.y, 3);
+    }
+
+    [Fact]
+    public void PoolReusesTheOldestCopyWhenFullAndGivesNullForAnUnknownKey()
     {
         Load();
-        for (int i = 0; i < PoolManager.instance.poolSize; i++) Assert.NotNull(PoolManager.instance.ActivateObject("DeathEffect", Vector3.zero));
-        Assert.Null(PoolManager.instance.ActivateObject("DeathEffect", Vector3.zero));
+        Transform first = PoolManager.instance.ActivateObject("DeathEffect", Vector3.zero);
+        Transform second = PoolManager.instance.ActivateObject("DeathEffect", Vector3.zero);
+        for (int i = 2; i < PoolManager.instance.poolSize; i++) PoolManager.instance.ActivateObject("DeathEffect", Vector3.zero);
+        Assert.Same(first, PoolManager.instance.ActivateObject("DeathEffect", Vector3.one));
+        Assert.Equal(Vector3.one, first.position);
+        Assert.Same(second, PoolManager.instance.ActivateObject("DeathEffect", Vector3.zero));
         Assert.Null(PoolManager.instance.ActivateObject("Missing", Vector3.zero));
+    }
+
+    [Fact]
+    public void APaidAnswerInTheGalleryShowsDonutUnlocked()
+    {
+        Load();
+        UI.Show(3);
+        for (int i = 0; i < 7; i++) UI.Click_CharacterRightButton();
+        Billing.paid = true;
+        UI.Click_CharacterSelectButton();
+        Engine.Frame();
+        Assert.False(UI.character_NoAds.activeSelf || UI.character_AdsIcon.activeSelf);
+        Assert.True(UI.character_select.activeSelf);
     }
 
     [Fact]
