@@ -268,6 +268,8 @@ public class ADManager : MonoBehaviour
         // Only one reward callback is kept, so a new request replaces any earlier one.
         this.onReward.RemoveAllListeners();
         this.onReward.AddListener(onReward);
+        // A reward that came after an earlier wait gave up does not pay for this video.
+        rewardVideoSuccess = false;
 
         if(IronSource.Agent.isRewardedVideoAvailable())
         {
@@ -276,7 +278,7 @@ public class ADManager : MonoBehaviour
         else
         {
             // When no video is available, the SDK is initialised again and a show is tried at
-            // once.
+            // once; if it fails, RewardedVideoAdShowFailedEvent sets the music back.
             IronSource.Agent.setUserId(SystemInfo.deviceUniqueIdentifier);
             IronSource.Agent.init(AndroidID, IronSourceAdUnits.REWARDED_VIDEO);
             IronSource.Agent.showRewardedVideo();    
@@ -302,6 +304,7 @@ public class ADManager : MonoBehaviour
     void InterstitialAdShowFailedEvent(IronSourceError error)
     {
         Debug.Log(error);
+        SoundManager.instance.BGM_Mute(!ObscuredPrefs.GetBool("BGM", true));
     }
     void InterstitialAdClickedEvent()
     {
@@ -376,10 +379,10 @@ public class ADManager : MonoBehaviour
         while (true)
         {
             totaltime += Time.deltaTime;
-            // If no reward event comes within 6 s the callback is dropped, and music stays muted
-            // until something else changes it.
+            // If no reward event comes within 6 s the callback is dropped and the music set back.
             if (totaltime >= 6f)
             {
+                SoundManager.instance.BGM_Mute(!ObscuredPrefs.GetBool("BGM", true));
                 yield break;
             }
             if(rewardVideoSuccess == true)
@@ -419,6 +422,7 @@ public class ADManager : MonoBehaviour
     void RewardedVideoAdShowFailedEvent(IronSourceError error)
     {
         Debug.Log(error);
+        SoundManager.instance.BGM_Mute(!ObscuredPrefs.GetBool("BGM", true));
     }
 
 

@@ -155,8 +155,9 @@ public class FollowCamera : MonoBehaviour
 
         t = 0;
         pos = transform.position;
-        // Only past ten lines does it zoom back to the size and position saved at the start.
-        if(GameManager.instance.lineDownCount > 10) {
+        // From ten lines on, where the whole map is in view, it zooms back to the size and
+        // position saved at the start.
+        if(GameManager.instance.lineDownCount >= 10) {
             while (t < 0.5f) {
                 t += Time.deltaTime;
                 camera.orthographicSize = Mathf.Lerp(targetOrthoSize, beforeOrthosize, t * 2);
@@ -167,7 +168,7 @@ public class FollowCamera : MonoBehaviour
             camera.orthographicSize = beforeOrthosize;
             transform.position = originPos;
         }
-        // Update resumes following only below ten lines; past them the view stays where it was.
+        // Update resumes following only below ten lines; from ten on the view stays where it was.
         isFollowing = GameManager.instance.lineDownCount < 10;
     }
 }

@@ -65,7 +65,8 @@ public class MovePingPong : Obstacle
 	public void GameStart()
 	{
 		isPlaying = true;
-		addPosition = UnityEngine.Random.Range(0f, distance * 2f);
+		// As at the first start, only free-moving obstacles take a random phase.
+		addPosition = isMoveOnlyLinePlaying ? 0f : UnityEngine.Random.Range(0f, distance * 2f);
 	}
 
 	public void GameEnd()

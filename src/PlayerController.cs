@@ -421,7 +421,7 @@ public class PlayerController : MonoBehaviour
         float _time = SoundManager.instance.bgm.time;
         SoundManager.instance.PlayBGM("skip_bgm", 0);
         // Length of the skip. Stopping all coroutines on death ends this one early, so
-        // DeathCoroutine restores the scale and speed itself.
+        // DeathCoroutine ends the skip itself.
         yield return new WaitForSeconds(3.6f);
         SoundManager.instance.PlayBGM("bgm", _time);
         rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
@@ -515,6 +515,12 @@ public class PlayerController : MonoBehaviour
         rb.velocity = Vector3.zero;
 
         particleMove.Stop();
+        if (isSkipping)
+        {
+            SoundManager.instance.PlayBGM("bgm");
+            rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
+            isSkipping = false;
+        }
         transform.localScale = new Vector3(0.05f, 0.05f, 0.05f);
         moveSpeed = 1f;
 

@@ -118,7 +118,7 @@ public class UIManager : MonoBehaviour
 
 		Percent.CrossPromotion.showPrivacyWindow(true);
 		// Copies the look of character_Array[currentCharacterNum] onto the player;
-		// currentCharacterNum is still its field value here because Show(0) runs after.
+		// GameManager.Awake has already set currentCharacterNum to the saved character.
 		SetCharacter();
 		Show(0);
 	}

@@ -123,11 +123,25 @@ public class RuleTests : GameTest
     [Fact]
     public void ASkipPastLineTenReturnsTheCameraToTheWholeMap()
     {
-        ObscuredPrefs.SetInt("LineCount", 15);
+        ObscuredPrefs.SetInt("LineCount", 10);
         Load();
         Game.SkipSuccess();
         Engine.Run(4f);
         Assert.Equal(new Vector3(0, 1.14f, -10), Camera.main.transform.position);
+    }
+
+    [Fact]
+    public void DyingMidSkipEndsTheSkip()
+    {
+        Load();
+        StartRun();
+        Game.SkipSuccess();
+        Game.GameEnd();
+        Engine.Frame();
+        Assert.Equal("bgm", SoundManager.instance.bgm.clip.name);
+        StartRun();
+        Assert.True(Enter("Player", "Obstacle"));
+        Assert.Equal(2, Game.tryCount);
     }
 
     [Fact]
