@@ -184,21 +184,21 @@ public class GameManager : MonoBehaviour
         isBGMOn = !isBGMOn;
         SaveData();
         SoundManager.instance.BGM_Mute(!isBGMOn);
-        UIManager.instance.SetOptionButton((int)ButtonOption.보옵BGM, isBGMOn);
+        UIManager.instance.SetOptionButton((int)ButtonOption.BGM, isBGMOn);
     }
 
     public void Click_SFXButton()
     {
         isSFXOn = !isSFXOn;
         SaveData();
-        UIManager.instance.SetOptionButton((int)ButtonOption.보옵SFX, isSFXOn);
+        UIManager.instance.SetOptionButton((int)ButtonOption.SFX, isSFXOn);
     }
 
     public void Click_VibeButton()
     {
         isVibeOn = !isVibeOn;
         SaveData();
-        UIManager.instance.SetOptionButton((int)ButtonOption.보옵진동, isVibeOn);
+        UIManager.instance.SetOptionButton((int)ButtonOption.Vibe, isVibeOn);
     }
 
     // 엔딩

@@ -207,9 +207,9 @@ public class UIManager : MonoBehaviour
 			objCharacterPanel.SetActive(false);
 			objCreditsPanel.SetActive(false);
 			objClearPanel.SetActive(false);
-			SetOptionButton(0, GameManager.instance.isBGMOn);
-			SetOptionButton(1, GameManager.instance.isSFXOn);
-			SetOptionButton(2, GameManager.instance.isVibeOn);
+			SetOptionButton((int)ButtonOption.BGM, GameManager.instance.isBGMOn);
+			SetOptionButton((int)ButtonOption.SFX, GameManager.instance.isSFXOn);
+			SetOptionButton((int)ButtonOption.Vibe, GameManager.instance.isVibeOn);
 			break;
 		case 3:		// CHARACTERS
 			objMainPanel.SetActive(false);
@@ -559,10 +559,10 @@ public enum UIPanel
 	CREDIT
 }
 
-// SetOptionButton's numbers: BGM 0, SFX 1, 진동 2
+// SetOptionButton's numbers: BGM 0, SFX 1, Vibe 2
 public enum ButtonOption
 {
-	보옵BGM,
-	보옵SFX,
-	보옵진동
+	BGM,
+	SFX,
+	Vibe
 }
