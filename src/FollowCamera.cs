@@ -26,7 +26,7 @@ public class FollowCamera : MonoBehaviour
 
         // Maps screen height/width to a 0..1 factor; Lerp clamps it. Worked: 1080x1920 gives about
         // 0, 1080x2340 about 1.
-        resolutionT = ((float)Screen.height / (float)Screen.width/ 2.16533f - 0.82101f) * 5.586904f;
+        resolutionT = ((float)Screen.height / Screen.width/ 2.16533f - 0.82101f) * 5.586904f;
 
         originOrthoSize = Mathf.Lerp(10f, 12.1f, resolutionT);
         sizeLerp = Mathf.Lerp(3.88f, 4.2f, resolutionT);

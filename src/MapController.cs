@@ -42,7 +42,7 @@ public class MapController : MonoBehaviour
 		{
 			// Alternate lines shift 0.2 left or right.
 			Vector3 pos = new Vector3(0 == i % 2 ? -0.2f : 0.2f, startPositionY, 0f);
-			GameObject go = Instantiate(prefLine[(int)Mathf.Repeat(i, prefLine.Length)], pos, Quaternion.identity, transform) as GameObject;
+			GameObject go = Instantiate(prefLine[(int)Mathf.Repeat(i, prefLine.Length)], pos, Quaternion.identity, transform);
 			Line line = go.GetComponent<Line>();
 
 			startPositionY -= line.height;

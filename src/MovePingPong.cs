@@ -81,7 +81,7 @@ public class MovePingPong : Obstacle
 			// Centres the underline across the travel range, just below the obstacle and in front
 			// at z -1.
 			Vector3 pos = new Vector3(transform.position.x + distance * 0.5f, transform.position.y - 0.007f, -1f);
-			GameObject go = Instantiate(underLine, pos, Quaternion.identity, transform.parent) as GameObject;
+			GameObject go = Instantiate(underLine, pos, Quaternion.identity, transform.parent);
 			// Wider scale per unit for distances over 1, e.g. distance 2 gives width 6.6, distance
 			// 1 gives 3.55.
 			go.transform.localScale = new Vector3(distance * (distance > 1f ? 3.3f : 3.55f), 0.06f, 1f);
