@@ -47,7 +47,7 @@ public class PlayerController : MonoBehaviour
     /// Scales run speed in FixedUpdate; the tutorial trigger sets it to 0 to freeze the runner
     /// until TutorialTouch restores 1.
     /// </summary>
-    float timeFacter =1;
+    float timeFactor =1;
     /// <summary>
     /// Time.time of the last DirectionTrigger hit that was handled, used to ignore repeat hits
     /// within 5 seconds.
@@ -167,11 +167,11 @@ public class PlayerController : MonoBehaviour
     }
     public void TutorialTouch()
     {
-        // This acts only while the tutorial freeze is on (timeFacter 0), so taps at other times
+        // This acts only while the tutorial freeze is on (timeFactor 0), so taps at other times
         // are ignored.
-        if(timeFacter < 1)
+        if(timeFactor < 1)
         {
-            timeFacter = 1f;
+            timeFactor = 1f;
             UIManager.instance.objTouchTutorialPanel.SetActive(false);
             Jump();
         }
@@ -370,7 +370,7 @@ public class PlayerController : MonoBehaviour
             int tutoCount = ObscuredPrefs.GetInt("TutorialCount", 0);
             if(tutoCount < 2)
             {
-                timeFacter = 0;
+                timeFactor = 0;
                 UIManager.instance.objTouchTutorialPanel.SetActive(true);
                 
                 ObscuredPrefs.SetInt("TutorialCount", ++tutoCount);
@@ -458,8 +458,8 @@ public class PlayerController : MonoBehaviour
                     
                     {
                         // Moves by rb.position, not MovePosition, so the runner shifts at once, at
-                        // moveSpeed units per second scaled by timeFacter.
-                        rb.position += (isLeftMove ? Vector3.left : Vector3.right)  * moveSpeed * timeFacter * Time.fixedDeltaTime;
+                        // moveSpeed units per second scaled by timeFactor.
+                        rb.position += (isLeftMove ? Vector3.left : Vector3.right)  * moveSpeed * timeFactor * Time.fixedDeltaTime;
                     }
                     break;
             }
